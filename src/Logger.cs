@@ -1,0 +1,90 @@
+using System;
+
+namespace ORSM
+{
+    class Logger
+    {
+        // ログ出力用グローバル変数
+        private static bool logOut = true;
+        private static string logFile = Environment.CurrentDirectory + "\\ORSM.log";
+        public static bool logOutPutFilenNme { get; set; } = false;
+
+        // 現在の行番号を取得
+        public static int __LINE__
+        {
+            get
+            {
+                System.Diagnostics.StackFrame stackFrame = new System.Diagnostics.StackFrame(1, true);  //現在の行を基準にする場合は、indexを0, 1つ前の行を基準にする場合は、indexを1
+                return 0 + stackFrame.GetFileLineNumber();
+            }
+        }
+
+        // 現在のファイル名を取得
+        [Obsolete]
+#pragma warning disable IDE1006 // 命名スタイル
+        public static string __FILE__
+#pragma warning restore IDE1006 // 命名スタイル
+        {
+            get
+            {
+                System.Diagnostics.StackFrame stackFrame = new System.Diagnostics.StackFrame(1, true);  //現在の行を基準にする場合は、indexを0, 1つ前の行を基準にする場合は、indexを1
+                if (stackFrame != null)
+                {
+                    // FileNameが未設定の場合は null が返ってくるため、空文字をつける
+                    String fileName = stackFrame.GetFileName() ?? "";
+                    String strHolder = String.Copy(fileName);
+                    if (!String.IsNullOrEmpty(strHolder))
+                        return strHolder;
+                    return "";
+                }
+                return "";
+            }
+        }
+
+        public static string LogFile
+        {
+            get 
+            { 
+                return logFile; 
+            }
+            set  
+            {
+                logFile = value; 
+            }
+        }
+
+        // 設定初期化
+        public static void Init(bool logOutput, bool outPutFilenNme = false)
+        {
+            logOut = logOutput;
+            logOutPutFilenNme = outPutFilenNme;
+        }
+
+        // ログをテキスト出力
+        public static void LogWrite(string fileName, int line, string format, params Object[] args)
+        {
+            if (!logOut)
+            {
+                return;
+            }
+            for (int i = 0; i < args.Length; ++i)
+            {
+                if (args[i] != null)
+                {
+                    format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
+                }
+            }
+            format += Environment.NewLine;
+
+            if (!logOutPutFilenNme)
+            {
+                fileName = "";
+            }
+
+            var logData = DateTime.Now.ToString("yyyy/MM/dd\tHH:mm:ss.fff\t") + fileName +
+                            "(" + line.ToString() + "):\t" +
+                            format;
+            System.IO.File.AppendAllText(logFile, logData);
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
+
+namespace Utilities
+{
+    class Logger
+    {
+        private static bool logOut = true;
+        private static string logFile = Environment.CurrentDirectory + "\\ORSM.log";
+
+        public static int __LINE__ {
+            get {
+                var log = new System.Diagnostics.StackFrame(1, true);
+                int lineNum = 0;
+                lineNum += log.GetFileLineNumber();
+                return lineNum;
+            }
+        }
+
+        public static string __FILE__ {
+            get {
+                var log = new System.Diagnostics.StackFrame(1, true);
+                if (log != null) {
+                    string hoge = log.GetFileName();
+                    string fileName = string.Copy((string.IsNullOrEmpty(hoge)) ? "" : hoge);
+                    return (string.IsNullOrEmpty(fileName)) ? "" : fileName;
+                } else {
+                    return "";
+                }
+            }
+        }
+
+        public static bool logOutPutFilenNme { get; set; } = false;
+
+        public static string LogFile {
+            get { return logFile; }
+            set { logFile = value;  }
+        }
+
+        /// <summary>
+        /// ログファイル初期化
+        /// </summary>
+        /// <param name="logOutput">ログ出力フラグ</param>
+        public static void Init (bool logOutput, bool outPutFilenNme = false) {
+            logOut = logOutput;
+            logOutPutFilenNme = outPutFilenNme;
+        }
+
+        public static void LogWrite (string fileName, int line, string format, params object[] args) {
+            if (!logOut) { return; }
+
+            for (int i = 0; i < args.Length; i++) {
+                if (args[i] != null) {
+                    format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
+                }
+            }
+
+            format += Environment.NewLine;
+
+            if (!logOutPutFilenNme)
+                fileName = "";
+
+            String outputMsg = DateTime.Now.ToString("yyyy/MM/dd\tHH:mm:ss.fff\t") + fileName + "(" + line.ToString() + "):\t" + format;
+
+            File.AppendAllText(logFile, outputMsg);
+        }
+
+        public static void LogWriteByFileName(string fileName, int line, string format, params object[] args)
+        {
+            if (!logOut) { return; }
+
+            try
+            {
+                for (int i = 0; i < args.Length; i++)
+                {
+                    if (args[i] != null)
+                    {
+                        format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
+                    }
+                }
+
+                format += Environment.NewLine;
+
+                String outputMsg = DateTime.Now.ToString("yyyy/MM/dd\tHH:mm:ss.fff\t") + fileName + "(" + line.ToString() + "):\t" + format;
+                File.AppendAllText(logFile, outputMsg);
+            }
+            catch
+            {
+                LogDebug(fileName, line, format, args);
+            }
+        }
+
+        public static void LogDebug (string fileName = "", int line = 0, string format = "", params object[] args) {
+            return;
+        }
+    }
+}
