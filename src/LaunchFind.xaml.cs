@@ -9,9 +9,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.WindowsAPICodePack.Shell;
 using System.Windows.Threading;
 
-using CoreE;
-using ORCA.Handler.FileHandler;
-
 namespace ORSM
 {
     /// <summary>
@@ -229,7 +226,7 @@ namespace ORSM
             
             //常駐ウィンドウが非表示なら最前面に移動
             if (CmnProc.MainWnd.OpenChildFlag == 0 && !IsOpenChild && IsTopMost) CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0
-                                                                        , (int)SetWindowPosFlags.SWP_NOMOVE | (int)SetWindowPosFlags.SWP_NOSIZE);
+                                                                        , (int)CmnProc.SWP.SWP_NOMOVE | (int)CmnProc.SWP.SWP_NOSIZE);
 
             isInit = true;
         }
@@ -583,21 +580,7 @@ namespace ORSM
             wnd.ShowDialog();
             if (!wnd.IsCancel)
             {
-                SelItem.Path = wnd.txt1.Text;
-
-                ShellThumbnailFormatOption format = ShellThumbnailFormatOption.IconOnly;
-                if (CmnProc.IsMediaFile(SelItem.Path)) format = ShellThumbnailFormatOption.ThumbnailOnly;
-                SelItem.Icon = CmnProc.GetIconImageSource(SelItem.Path, format, 32);
-
-                SelItem.Name = wnd.txt2.Text;
-                SelItem.Name = SelItem.Name.Length > 0 ? SelItem.Name : SelItem.Path;
-                SelItem.DispName = SelItem.Name.Length > 11 ? SelItem.Name.Substring(0, 11) : SelItem.Name;
-                SelItem.Param = wnd.txt3.Text;
-                SelItem.Comment = wnd.txt4.Text;
-                SelItem.CmdExec = wnd.txt5.Text;
-                SelItem.Admin = wnd.chk10.IsChecked.Value;
-                SelItem.QuickLauncherVisible = !wnd.chk11.IsChecked.Value;
-                SelItem.Tooltip = SelItem.Comment.Length > 0 ? SelItem.Name + "\r\n" + SelItem.Comment : SelItem.Name;
+                SetEditItem(wnd, SelItem);
 
                 if (LaunchWnd == null) LaunchWnd = new LauncherDialog(MainWnd);
                 MainWnd.LaunchTabList = LaunchTabList;
@@ -609,6 +592,28 @@ namespace ORSM
             }
             wnd = null;
             IsTopMost = true;
+        }
+
+        /// <summary>
+        /// アイテムの編集内容を反映する
+        /// </summary>
+        public static void SetEditItem(InputTextDialog wnd, ItemInfo SelItem)
+        {
+            SelItem.Path = wnd.txt1.Text;
+
+            ShellThumbnailFormatOption format = ShellThumbnailFormatOption.IconOnly;
+            if (CmnProc.IsMediaFile(SelItem.Path)) format = ShellThumbnailFormatOption.ThumbnailOnly;
+            SelItem.Icon = CmnProc.GetIconImageSource(SelItem.Path, format, 32);
+
+            SelItem.Name = wnd.txt2.Text;
+            SelItem.Name = SelItem.Name.Length > 0 ? SelItem.Name : SelItem.Path;
+            SelItem.DispName = SelItem.Name.Length > 11 ? SelItem.Name.Substring(0, 11) : SelItem.Name;
+            SelItem.Param = wnd.txt3.Text;
+            SelItem.Comment = wnd.txt4.Text;
+            SelItem.CmdExec = wnd.txt5.Text;
+            SelItem.Admin = wnd.chk10.IsChecked.Value;
+            SelItem.QuickLauncherVisible = !wnd.chk11.IsChecked.Value;
+            SelItem.Tooltip = SelItem.Comment.Length > 0 ? SelItem.Name + "\r\n" + SelItem.Comment : SelItem.Name;
         }
 
         /// <summary>
