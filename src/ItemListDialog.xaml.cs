@@ -176,6 +176,7 @@ namespace ORSM
 			{
 				string sec = "";
 				int i = 0;
+				foreach (int index in DeleteIndexList) MainWnd.LaunchTabList.RemoveAt(index);
 				foreach (LaunchTabInfo returnTab in MainWnd.LaunchTabList)
 				{
 					TabInfo item = ItemList.Items[i] as TabInfo;

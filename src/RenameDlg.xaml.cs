@@ -322,12 +322,12 @@ namespace ORSM
 				if (sw)
 				{
 					body = txtNewName.Text;
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 				else
 				{
 					ext = "." + txtNewName.Text;
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
 			else if ((bool)rdoStrLength.IsChecked)
@@ -338,13 +338,13 @@ namespace ORSM
 				{
 					no = (no > body.Length) ? body.Length : no;
 					body = body.Substring(0, no);
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 				else
 				{
 					no = (no > ext.Length) ? ext.Length : no + 1;
 					ext = ext.Substring(0, no);
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
 			else if ((bool)rdoConv.IsChecked)
@@ -354,7 +354,7 @@ namespace ORSM
 					if (body.IndexOf(txtBefore.Text) >= 0)
 					{
 						body = body.Replace(txtBefore.Text, txtAfter.Text);
-						strdst = mainWnd.CurrentPath + "\\" + body + ext;
+						strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 					}
 				}
 				else
@@ -362,7 +362,7 @@ namespace ORSM
 					if (ext.IndexOf(txtBefore.Text) >= 0)
 					{
 						ext = ext.Replace(txtBefore.Text, txtAfter.Text);
-						strdst = mainWnd.CurrentPath + "\\" + body + ext;
+						strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 					}
 				}
 			}
@@ -371,12 +371,12 @@ namespace ORSM
 				if (sw)
 				{
 					body = (bool)rdoUpper.IsChecked ? body.ToUpper() : body.ToLower();
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 				else
 				{
 					ext = (bool)rdoUpper.IsChecked ? ext.ToUpper() : ext.ToLower();
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
 			strdst = GetRenameFileNameByOption(strdst);
@@ -386,7 +386,7 @@ namespace ORSM
 			{
 				s = strdst;
 				string count = "_" + string.Format("{0:000}", pos);
-				s = mainWnd.CurrentPath + "\\" + body + count + ext;
+				s = Path.GetDirectoryName(filePath) + "\\" + body + count + ext;
 				++pos;
 			}
 			strdst = s;
@@ -428,7 +428,7 @@ namespace ORSM
 						string body2 = ext.Substring(start + length + 1);
 						ext = body1 + body2;
 					}
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
 			else if ((bool)rdoEndDelete.IsChecked) //末尾文字削除
@@ -447,7 +447,7 @@ namespace ORSM
 						if (length + 1 < ext.Length) return "";
 						ext = ext.Substring(0, ext.Length - length);
 					}
-					strdst = mainWnd.CurrentPath + "\\" + body + ext;
+					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
 			else if ((bool)rdoExtAdd.IsChecked && txtAddString.Text.Length > 0)
@@ -468,7 +468,7 @@ namespace ORSM
 					string body2 = ext.Substring(mid + 1);
 					ext = body1 + txtAddString.Text + body2;
 				}
-				strdst = mainWnd.CurrentPath + "\\" + body + ext;
+				strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 			}
 			if (txtEndAddString.Text.Length > 0) //文字追加
 			{
@@ -480,7 +480,7 @@ namespace ORSM
 				{
 					ext = ext + txtEndAddString.Text;
 				}
-				strdst = mainWnd.CurrentPath + "\\" + body + ext;
+				strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 			}
 			if ((bool)chkUpdateStart.IsChecked) //更新日時(開始時)
 			{
@@ -492,7 +492,7 @@ namespace ORSM
 				{
 					ext = DateTime.Now.ToString(".[yyyyMMdd]") + ext.Substring(1);
 				}
-				strdst = mainWnd.CurrentPath + "\\" + body + ext;
+				strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 			}
 			if ((bool)chkUpdateEnd.IsChecked) //更新日時(終了時)
 			{
@@ -504,7 +504,7 @@ namespace ORSM
 				{
 					ext += DateTime.Now.ToString("[yyyyMMdd]");
 				}
-				strdst = mainWnd.CurrentPath + "\\" + body + ext;
+				strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 			}
 
 			pos = 1;
@@ -513,7 +513,7 @@ namespace ORSM
 			{
 				str = strdst;
 				string count = "_" + string.Format("{0:000}", pos);
-				str = mainWnd.CurrentPath + "\\" + body + count + ext;
+				str = Path.GetDirectoryName(filePath) + "\\" + body + count + ext;
 				++pos;
 			}
 			strdst = str;

@@ -132,8 +132,8 @@ namespace ORSM
 						}
 						break;
 					case 4:
-						if (strCheck == ".") return;
-						break;
+						txtBox.Text = "";
+						return;
 					case 5:
 						if (strCheck != ".")
 						{
