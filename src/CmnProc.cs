@@ -33,7 +33,7 @@ namespace ORSM
         // 前回のリネームを元に戻すバッチファイル
         public const string UNDO_TEXT_FILENAME = "RenameUndo.bat";
         // 操作説明のテキストファイル
-        public const string HELP_TEXT_FILENAME = "ORSM_Help.txt";
+        private const string HELP_TEXT_FILENAME = "ORSM_Help.txt";
         // スライドショーで画像を集めるフォルダ
         public static readonly string IMAGE_COLLECTION_DIR = Path.Combine(AppContext.BaseDirectory, "ImageCollection");
 
