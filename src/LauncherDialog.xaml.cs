@@ -201,7 +201,7 @@ namespace ORSM
         private void menuAddTab_Click(object sender, RoutedEventArgs e)
         {
             string name = "新しいタブ";
-            LaunchTabInfo tab = new LaunchTabInfo() { Name = name, Index = MainWnd.LaunchTabList.Count, ItemList = new List<ItemInfo>(), Tab = new TabItem() { Header = name } };
+            LaunchTabInfo tab = new LaunchTabInfo() { Name = name, ItemList = new List<ItemInfo>(), Tab = new TabItem() { Header = name } };
             MainWnd.LaunchTabList.Add(tab);
             SaveItemList();
             RefreshItemList();

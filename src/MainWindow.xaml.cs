@@ -205,7 +205,6 @@ namespace ORSM
             {
                 LaunchTabInfo tab = new LaunchTabInfo()
                 {
-                    Index = LaunchTabList.Count,
                     Name = CmnProc.IniFile.ReadValue(sec, "Name"),
                     IsVisibility = CmnProc.IniFile.ReadBoolValue(sec, "Visibility", true),
                     ItemList = new List<ItemInfo>()
