@@ -199,7 +199,7 @@ namespace ORSM
         }
 
         /// <summary>
-        /// 数値入力テキストボックス：整数でない、または範囲外(max > 0 のとき)なら直前の文字列に戻す
+        /// 数値入力テキストボックス：整数でない、max超過、またはmaxの桁数でmin未満(max > 0 のとき)なら直前の文字列に戻す
         /// </summary>
         public static void textBoxTextChanged(object sender, TextChangedEventArgs e, string prevTxt, int min = 0, int max = 0)
         {
@@ -207,7 +207,7 @@ namespace ORSM
             if (txtBox == null || txtBox.Text == "") return;
 
             int value;
-            if (!int.TryParse(txtBox.Text, System.Globalization.NumberStyles.None, null, out value) || (max > 0 && (value < min || value > max)))
+            if (!int.TryParse(txtBox.Text, System.Globalization.NumberStyles.None, null, out value) || (max > 0 && (value > max || (value < min && txtBox.Text.Length >= max.ToString().Length))))
             {
                 txtBox.Text = prevTxt;
                 txtBox.Select(txtBox.Text.Length, 0);

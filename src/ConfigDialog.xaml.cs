@@ -171,7 +171,7 @@ namespace ORSM
                 mainWnd.CommandLaunchWord = "";
                 mainWnd.CmdDlg.Hide();
             }
-            if (mainWnd.ConfigData.MouseLaunch || mainWnd.ConfigData.MouseQuickLaunch)
+            if (mainWnd.ConfigData.MouseLaunch || mainWnd.ConfigData.MouseQuickLaunch || mainWnd.ConfigData.CornerDisp)
             {
                 mainWnd.Hook(false, true);
             }
