@@ -314,7 +314,8 @@ namespace ORSM
 
 			if ((bool)rdoOptOnly.IsChecked)
 			{
-				return GetRenameFileNameByOption(filePath);
+				strdst = GetRenameFileNameByOption(filePath);
+				return (strdst == "") ? filePath : strdst;
 			}
 
 			if ((bool)rdoNewName.IsChecked)
@@ -342,7 +343,7 @@ namespace ORSM
 				}
 				else
 				{
-					no = (no > ext.Length) ? ext.Length : no + 1;
+					no = (no + 1 > ext.Length) ? ext.Length : no + 1;
 					ext = ext.Substring(0, no);
 					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
@@ -379,10 +380,10 @@ namespace ORSM
 					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 				}
 			}
-			strdst = GetRenameFileNameByOption(strdst);
+			if (strdst != "") strdst = GetRenameFileNameByOption(strdst);
 			pos = 1;
 			string s;
-			for (s = strdst; File.Exists(s); )
+			for (s = strdst; File.Exists(s) && string.Compare(s, filePath, true) != 0; )
 			{
 				s = strdst;
 				string count = "_" + string.Format("{0:000}", pos);
@@ -415,7 +416,7 @@ namespace ORSM
 					if (sw)
 					{
 						if (start + 1 > body.Length) return "";
-						if (length > body.Length + start) return "";
+						if (start + length > body.Length) return "";
 						string body1 = body.Substring(0, start);
 						string body2 = body.Substring(start + length);
 						body = body1 + body2;
@@ -423,7 +424,7 @@ namespace ORSM
 					else
 					{
 						if (start + 1 > ext.Length) return "";
-						if (length + 1 > ext.Length + start) return "";
+						if (start + length + 1 > ext.Length) return "";
 						string body1 = ext.Substring(0, start + 1);
 						string body2 = ext.Substring(start + length + 1);
 						ext = body1 + body2;
@@ -444,7 +445,7 @@ namespace ORSM
 					}
 					else
 					{
-						if (length + 1 < ext.Length) return "";
+						if (length + 1 > ext.Length) return "";
 						ext = ext.Substring(0, ext.Length - length);
 					}
 					strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
