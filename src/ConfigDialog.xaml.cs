@@ -24,14 +24,14 @@ namespace ORSM
         public string OpenInstallationFolder { get; set; } = Country.GetWord("インストールフォルダを開く");
         public string Slideshow { get; set; } = Country.GetWord("スライドショー");
         public string SwitchingTimeDuringAutomaticUpdate { get; set; } = Country.GetWord("自動更新時の切替時間");
-        public string Milliseconds1Second { get; set; } = Country.GetWord("ミリ秒　(1000ミリ秒 { get; set; } = 1秒)");
+        public string Milliseconds1Second { get; set; } = Country.GetWord("ミリ秒　(1000ミリ秒 = 1秒)");
         public string Seconds { get; set; } = Country.GetWord("秒");
         public string MaintainZoom { get; set; } = Country.GetWord("拡大縮小を維持する");
         public string Launcher { get; set; } = Country.GetWord("ランチャー");
         public string DisplayLauncherByMovingMousePointerToCornerOfScreen { get; set; } = Country.GetWord("マウスポインタの画面隅移動でランチャー表示");
         public string DisplayLauncherByPressingAndHoldingLeftMouseButton { get; set; } = Country.GetWord("マウス左ボタンの長押しでランチャー表示");
         public string DisplayQuickLauncherByPressingAndHoldingRightMouseButton { get; set; } = Country.GetWord("マウス右ボタンの長押しでクイックランチャー表示");
-        public string LongPressTime { get; set; } = Country.GetWord("長押し時間                      ミリ秒 (1000ミリ秒 { get; set; } = 1秒)");
+        public string LongPressTime { get; set; } = Country.GetWord("長押し時間                      ミリ秒 (1000ミリ秒 = 1秒)");
         public string RequireShiftKeyToBePressedAtTheSameTime { get; set; } = Country.GetWord("同時にShiftキーの押下を必要とする");
         public string RequireCtrlKeyToBePressedAtTheSameTime { get; set; } = Country.GetWord("同時にCtrlキーの押下を必要とする");
         public string StartFasterWithOutChecking { get; set; } = Country.GetWord("チェックなしでより高速で起動します");
@@ -212,8 +212,7 @@ namespace ORSM
             }
             else if (e.Key == Key.Escape)
             {
-                mainWnd.CommandLaunchWord = "";
-                Close();
+                btnCancel_Click(null, null);
             }
         }
 

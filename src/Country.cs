@@ -173,7 +173,7 @@ namespace ORSM
             strA = new[] { "自動更新時の切替時間 ", "Switching time during automatic update", "Tempo di commutazione dell'aggiornamento automatico", "자동 갱신시의 전환 시간", "Tempo de troca de atualização automática", "Hora de cambio de actualización automática" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "ミリ秒　(1000ミリ秒 { get; set; } = 1秒) ", "Milliseconds (1000ms { get; set; } = 1 second)", "Millisecondi (1000 ms { get; set; } = 1 secondo)", "밀리초(1000밀리초 { get; set; } = 1초)", "Milissegundos", "Milisegundos" };
+            strA = new[] { "ミリ秒　(1000ミリ秒 = 1秒) ", "Milliseconds (1000ms = 1 second)", "Millisecondi (1000 ms = 1 secondo)", "밀리초(1000밀리초 = 1초)", "Milissegundos", "Milisegundos" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "秒 ", "Seconds", "Secondi", "초", "Segundos", "Artículos de segunda clase" };
@@ -194,7 +194,7 @@ namespace ORSM
             strA = new[] { "マウス右ボタンの長押しでクイックランチャー表示 ", "Display quick launcher by pressing and holding right mouse button", "Tieni premuto il tasto destro del mouse per visualizzare il launcher rapido", "마우스 오른쪽 버튼을 길게 눌러 빠른 실행기 표시", "Mantenha pressionado o botão direito do rato para exibir o iniciador rápido", "Mantenga presionado el botón derecho del mouse para mostrar el iniciador rápido" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "長押し時間                      ミリ秒 (1000ミリ秒 { get; set; } = 1秒) ", "Long press time milliseconds (1000ms { get; set; } = 1 second)", "Durata della pressione lunga in millisecondi (1000 ms { get; set; } = 1 secondo)", "길게 누름 시간 밀리초 (1000 밀리초 { get; set; } = 1초)", "Tempo de pressão longa", "Tiempo de pulsación largo" };
+            strA = new[] { "長押し時間                      ミリ秒 (1000ミリ秒 = 1秒) ", "Long press time milliseconds (1000ms = 1 second)", "Durata della pressione lunga in millisecondi (1000 ms = 1 secondo)", "길게 누름 시간 밀리초 (1000 밀리초 = 1초)", "Tempo de pressão longa", "Tiempo de pulsación largo" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "同時にShiftキーの押下を必要とする ", "Requires Shift key to be pressed at the same time", "Richiede la pressione simultanea del tasto Maiusc", "동시에 Shift 키 누름 필요", "Requer o pressionamento simultâneo da tecla Shift", "Requiere presionar simultáneamente la tecla Shift" };
@@ -257,7 +257,7 @@ namespace ORSM
             strA = new[] { "自動更新時の切替時間", "Switching time during automatic update", "Tempo di commutazione dell'aggiornamento automatico", "자동 갱신시의 전환 시간", "Tempo de troca de atualização automática", "Hora de cambio de actualización automática" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "ミリ秒　(1000ミリ秒 { get; set; } = 1秒)", "Milliseconds (1000ms { get; set; } = 1 second)", "Millisecondi (1000 ms { get; set; } = 1 secondo)", "밀리초(1000밀리초 { get; set; } = 1초)", "Milissegundos", "Milisegundos" };
+            strA = new[] { "ミリ秒　(1000ミリ秒 = 1秒)", "Milliseconds (1000ms = 1 second)", "Millisecondi (1000 ms = 1 secondo)", "밀리초(1000밀리초 = 1초)", "Milissegundos", "Milisegundos" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "秒", "Seconds", "Secondi", "초", "Segundos", "Artículos de segunda clase" };
@@ -275,7 +275,7 @@ namespace ORSM
             strA = new[] { "マウス右ボタンの長押しでクイックランチャー表示", "Display quick launcher by pressing and holding right mouse button", "Tieni premuto il tasto destro del mouse per visualizzare il launcher rapido", "마우스 오른쪽 버튼을 길게 눌러 빠른 실행기 표시", "Mantenha pressionado o botão direito do rato para exibir o iniciador rápido", "Mantenga presionado el botón derecho del mouse para mostrar el iniciador rápido" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "長押し時間                      ミリ秒 (1000ミリ秒 { get; set; } = 1秒)", "Long press time milliseconds (1000ms { get; set; } = 1 second)", "Durata della pressione lunga in millisecondi (1000 ms { get; set; } = 1 secondo)", "길게 누름 시간 밀리초 (1000 밀리초 { get; set; } = 1초)", "Tempo de pressão longa", "Tiempo de pulsación largo" };
+            strA = new[] { "長押し時間                      ミリ秒 (1000ミリ秒 = 1秒)", "Long press time milliseconds (1000ms = 1 second)", "Durata della pressione lunga in millisecondi (1000 ms = 1 secondo)", "길게 누름 시간 밀리초 (1000 밀리초 = 1초)", "Tempo de pressão longa", "Tiempo de pulsación largo" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "同時にShiftキーの押下を必要とする", "Requires Shift key to be pressed at the same time", "Richiede la pressione simultanea del tasto Maiusc", "동시에 Shift 키 누름 필요", "Requer o pressionamento simultâneo da tecla Shift", "Requiere presionar simultáneamente la tecla Shift" };

@@ -103,6 +103,7 @@ namespace ORSM
             LaunchFindList.ItemsSource = FindList;
 
             DataContext = this;
+            txtWord.Text = Word;
 
             txtWord.Focus();
 
@@ -253,7 +254,7 @@ namespace ORSM
             if (CmnProc.IsKeyDown(Key.LeftShift) || CmnProc.IsKeyDown(Key.RightShift)) return;
             
             //Ctrlキー
-            if (CmnProc.IsKeyDown(Key.LeftCtrl) || CmnProc.IsKeyDown(Key.RightCtrl)) return;
+            if ((CmnProc.IsKeyDown(Key.LeftCtrl) || CmnProc.IsKeyDown(Key.RightCtrl)) && e.Key != Key.Return) return;
 
             int pageOffset = 15;
             //ESCで閉じる

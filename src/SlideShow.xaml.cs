@@ -496,7 +496,7 @@ namespace ORSM
           }
         }
         this.Cursor = System.Windows.Input.Cursors.None;
-        return;
+        if (e.Key != System.Windows.Input.Key.C) return;
       }
 
       if (e.Key == System.Windows.Input.Key.Right || e.Key == System.Windows.Input.Key.Space ||

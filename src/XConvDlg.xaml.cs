@@ -198,7 +198,7 @@ namespace ORSM
 			else if (txtBox.Name == "txtMin")
 			{
 				M = txtMin.Text == "" ? 0 : System.Convert.ToDouble(txtMin.Text);
-				H = M / 60;
+				H = Math.Floor(M / 60);
 				S = M * 60;
 				M = M % 60;
 				txtHMSHour.Text = H.ToString();
@@ -211,8 +211,8 @@ namespace ORSM
 				S = txtSec.Text == "" ? 0 : System.Convert.ToDouble(txtSec.Text);
 				M = S / 60;
 				txtMin.Text = M.ToString();
-				H = M / 60;
-				M = M % 60;
+				H = Math.Floor(M / 60);
+				M = Math.Floor(M % 60);
 				S = S % 60;
 				txtHMSHour.Text = H.ToString();
 				txtHMSMin.Text = M.ToString();
@@ -344,13 +344,13 @@ namespace ORSM
 			else if (txtBox.Name == "txtKGFM")
 			{
 				KGFM = txtKGFM.Text == "" ? 0 : System.Convert.ToDouble(txtKGFM.Text);
-				NM = KGFM * 9.80655;
+				NM = KGFM * 9.80665;
 				txtNM.Text = NM.ToString();
 			}
 			else if (txtBox.Name == "txtNM")
 			{
 				NM = txtNM.Text == "" ? 0 : System.Convert.ToDouble(txtNM.Text);
-				KGFM = NM / 9.80655;
+				KGFM = NM / 9.80665;
 				txtKGFM.Text = KGFM.ToString();
 			}
 		}
