@@ -134,7 +134,15 @@ namespace ORSM
 
         private void btnUpdateORSM_Click(object sender, RoutedEventArgs e)
         {
-            ZipFile.ExtractToDirectory("ORSM_new.zip", @".\");
+            try
+            {
+                ZipFile.ExtractToDirectory("ORSM_new.zip", @".\", true);
+            }
+            catch (Exception ex)
+            {
+                MessageDialog dlg = new MessageDialog(this, "ORSM", "更新できませんでした。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation, ex.Message);
+                dlg.ShowDialog();
+            }
         }
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
@@ -183,6 +191,7 @@ namespace ORSM
             mainWnd.CommandLaunchWord = "";
             mainWnd.OnPropertyChanged("btnOK_Click");
 
+            SelectLangIndex = cmbLang.SelectedIndex;
             Close();
         }
         private void btnCancel_Click(object sender, RoutedEventArgs e)
@@ -232,6 +241,9 @@ namespace ORSM
         private void Window_Closed(object sender, EventArgs e)
         {
             CmnProc.MainWnd.OpenChildFlag &= ~CmnProc.MainWnd.OPEN_CONFIG;
+
+            // OK以外で閉じた場合は、選択した言語を元に戻す
+            mainWnd.ConfigData.CountryLanguage = SelectLangIndex;
         }
 
         private void txtMouseLaunch_PreviewTextInput(object sender, TextCompositionEventArgs e)

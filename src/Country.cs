@@ -176,7 +176,7 @@ namespace ORSM
             strA = new[] { "ミリ秒　(1000ミリ秒 = 1秒) ", "Milliseconds (1000ms = 1 second)", "Millisecondi (1000 ms = 1 secondo)", "밀리초(1000밀리초 = 1초)", "Milissegundos", "Milisegundos" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "秒 ", "Seconds", "Secondi", "초", "Segundos", "Artículos de segunda clase" };
+            strA = new[] { "秒 ", "Seconds", "Secondi", "초", "Segundos", "Segundos" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "拡大縮小を維持する ", "Maintain zoom", "Mantenere la scalabilità", "스케일링 유지", "Manter a escala", "Mantener la escala" };
@@ -260,7 +260,7 @@ namespace ORSM
             strA = new[] { "ミリ秒　(1000ミリ秒 = 1秒)", "Milliseconds (1000ms = 1 second)", "Millisecondi (1000 ms = 1 secondo)", "밀리초(1000밀리초 = 1초)", "Milissegundos", "Milisegundos" };
             WordDic.Add(strA[0], strA);
 
-            strA = new[] { "秒", "Seconds", "Secondi", "초", "Segundos", "Artículos de segunda clase" };
+            strA = new[] { "秒", "Seconds", "Secondi", "초", "Segundos", "Segundos" };
             WordDic.Add(strA[0], strA);
 
             strA = new[] { "拡大縮小を維持する", "Maintain zoom", "Mantenere la scalabilità", "스케일링 유지", "Manter a escala", "Mantener la escala" };

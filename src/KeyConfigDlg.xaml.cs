@@ -88,12 +88,12 @@ namespace ORSM
 		//***********************************************************************
 		private void chkCtrl_Click(object sender, RoutedEventArgs e)
 		{
-			commonData.CheckCtrl = chkCtrl.IsChecked.Value;
+			// OKで反映する
 		}
 
 		private void chkShift_Click(object sender, RoutedEventArgs e)
 		{
-			commonData.CheckShift = chkShift.IsChecked.Value;
+			// OKで反映する
 		}
 
 		//***********************************************************************
@@ -106,6 +106,8 @@ namespace ORSM
 			commonData.KeyLaunch = KeyLaunch;
 			commonData.KeyLaunchFind = KeyLaunchFind;
 			commonData.KeyConv = KeyConv;
+			commonData.CheckCtrl = chkCtrl.IsChecked.Value;
+			commonData.CheckShift = chkShift.IsChecked.Value;
 			DialogResult = true;
 		}
 
@@ -134,6 +136,7 @@ namespace ORSM
 				if (CmnProc.IsKeyDown(System.Windows.Input.Key.F10)) key = 0x79;
 			}
 			int place = 0;
+			int[] prevKey = { KeyLaunch, KeyLaunchFind, KeyConv };
 
 			if (txtKeyLaunch.Text == WARIATETYU)
 			{
@@ -149,6 +152,11 @@ namespace ORSM
 			{
 				place = 2;
 				KeyConv = key;
+			}
+			else
+			{
+				// 割り当て待ちでなければ何もしない
+				return;
 			}
 
 			bool boDup = false;
@@ -168,6 +176,10 @@ namespace ORSM
 			// キー割り当て重複チェック
 			if (boDup)
 			{
+				// 競合するキーは割り当てない
+				KeyLaunch = prevKey[0];
+				KeyLaunchFind = prevKey[1];
+				KeyConv = prevKey[2];
 				string msg = keyName[i];
 				MessageDialog dlg = new MessageDialog(this, "ORSM", msg + "と競合しています。", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				dlg.ShowDialog();

@@ -67,13 +67,12 @@ namespace ORSM
             {
                 return;
             }
-            for (int i = 0; i < args.Length; ++i)
+            // 置換後の文字列を再度置換しないように、1回で置換する
+            format = System.Text.RegularExpressions.Regex.Replace(format, @"\{(\d+)\}", m =>
             {
-                if (args[i] != null)
-                {
-                    format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
-                }
-            }
+                int i = int.Parse(m.Groups[1].Value);
+                return (i < args.Length && args[i] != null) ? args[i].ToString() : m.Value;
+            });
             format += Environment.NewLine;
 
             if (!logOutPutFilenNme)

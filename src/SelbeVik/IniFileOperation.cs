@@ -21,6 +21,9 @@ namespace SelbeVik
         private const string CRLF = "\r\n";
         private string iniFileName = "";
 
+        // 読み込みに失敗した場合は、ファイルの内容を失わないように保存しない
+        private bool isLoadError = false;
+
         public List<SectionInfo> SecInfoList { get; set; } = new List<SectionInfo>();
 
         public IniFileOperation(string fileName)
@@ -82,7 +85,7 @@ namespace SelbeVik
         public int ReadIntValue(string section, string key, int value = 0, bool flash = false)
         {
             var ret = value;
-            int.TryParse(this.ReadValue(section, key, value.ToString()), out ret);
+            if (!int.TryParse(this.ReadValue(section, key, value.ToString()), out ret)) ret = value;
             return ret;
         }
 
@@ -97,7 +100,7 @@ namespace SelbeVik
         public double ReadDoubleValue(string section, string key, double value = 0, bool flash = false)
         {
             var ret = value;
-            double.TryParse(this.ReadValue(section, key, value.ToString()), out ret);
+            if (!double.TryParse(this.ReadValue(section, key, value.ToString()), out ret)) ret = value;
             return ret;
         }
 
@@ -154,7 +157,7 @@ namespace SelbeVik
                     items = SecInfoList[SecInfoList.Count - 1];
                 }
                 var keydata = items.Items.Where(x => x.Key.ToUpper() == key.ToUpper()).FirstOrDefault();
-                if (keydata.Key == null || keydata.Key == "")
+                if (keydata.Key == null)
                 {
                     AddKey(section, key);
                     WriteValue(section, key, value, flash);
@@ -184,7 +187,7 @@ namespace SelbeVik
         /// <returns></returns>
         public bool WriteBoolValue(string section, string key, bool value, bool flash = false)
         {
-            return this.WriteValue(section, key, (value) ? "true" : "false", false);
+            return this.WriteValue(section, key, (value) ? "true" : "false", flash);
         }
 
         /// <summary>
@@ -197,7 +200,7 @@ namespace SelbeVik
         /// <returns></returns>
         public bool WriteIntValue(string section, string key, int value, bool flash = false)
         {
-            return this.WriteValue(section, key, value.ToString(), false);
+            return this.WriteValue(section, key, value.ToString(), flash);
         }
 
         /// <summary>
@@ -210,7 +213,7 @@ namespace SelbeVik
         /// <returns></returns>
         public bool WriteDoubleValue(string section, string key, double value, bool flash = false)
         {
-            return this.WriteValue(section, key, value.ToString(), false);
+            return this.WriteValue(section, key, value.ToString(), flash);
         }
 
         /// <summary>
@@ -223,7 +226,7 @@ namespace SelbeVik
         /// <returns></returns>
         public bool WriteHexValue(string section, string key, int value, bool flash = false)
         {
-            return this.WriteValue(section, key, String.Format("{0:X}", value), false);
+            return this.WriteValue(section, key, String.Format("{0:X}", value), flash);
         }
 
         /// <summary>
@@ -443,13 +446,15 @@ namespace SelbeVik
         {
             try
             {
+                SecInfoList.Clear();
+                isLoadError = false;
                 if (!System.IO.File.Exists(iniFileName))
                 {
                     System.IO.File.Create(iniFileName).Close();
                 }
                 bool bErrSection = false;
                 List<string> sListSection = new List<string>();
-                StreamReader sr = new StreamReader(File.OpenRead(iniFileName), Encoding.UTF8);
+                using StreamReader sr = new StreamReader(File.OpenRead(iniFileName), Encoding.UTF8);
                 string sLoadData = sr.ReadToEnd();
                 sr.Close();
                 string[] sArrIniFileData = sLoadData.Replace(CRLF, "\n").Split('\n', '\r');
@@ -497,6 +502,7 @@ namespace SelbeVik
             catch (Exception ex)
             {
                 Logger.LogWrite(Logger.__FILE__, Logger.__LINE__, "LoadIniFile() error {0}", ex.Message);
+                isLoadError = true;
             }
         }
 
@@ -507,6 +513,7 @@ namespace SelbeVik
         public bool SaveINI()
         {
             int nSecCount = 0;
+            if (isLoadError) return false;
             try
             {
                 string sIniFileData = "";
@@ -530,7 +537,7 @@ namespace SelbeVik
                     nSecCount++;
                 }
 
-                StreamWriter writer = new StreamWriter(iniFileName, false, System.Text.Encoding.UTF8);
+                using StreamWriter writer = new StreamWriter(iniFileName, false, System.Text.Encoding.UTF8);
                 writer.Write(sIniFileData);
                 writer.Close();
             }

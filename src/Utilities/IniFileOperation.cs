@@ -21,6 +21,9 @@ namespace Utilities
         public string IniFileName { get; set; } = "";
         public List<SectionInfo> SecInfoList { get; set; } = new List<SectionInfo>();
 
+        // 読み込みに失敗した場合は、ファイルの内容を失わないように保存しない
+        private bool isLoadError = false;
+
         public IniFileOperation(string fileName)
         {
             this.IniFileName = fileName;
@@ -62,14 +65,14 @@ namespace Utilities
         {
             int returnVal = (int)value;
             var tmpVal = ReadValue(section, key, value.ToString());
-            int.TryParse(tmpVal, out returnVal);
+            if (!int.TryParse(tmpVal, out returnVal)) returnVal = value;
             return returnVal;
         }
         public double ReadDoubleValue(string section, string key, double value = 0.0, bool flash = false)
         {
             double returnVal = value;
             var tmpVal = ReadValue(section, key, value.ToString());
-            double.TryParse(tmpVal, out returnVal);
+            if (!double.TryParse(tmpVal, out returnVal)) returnVal = value;
             return returnVal;
         }
 
@@ -114,7 +117,7 @@ namespace Utilities
 
                 var itemInfo = secInfo.Items.Where(x => x.Key.ToUpper() == key.ToUpper()).FirstOrDefault();
 
-                if ((itemInfo.Key == null) || (itemInfo.Key == ""))
+                if (itemInfo.Key == null)
                 {
                     AddKey(section, key);
                     WriteValue(section, key, value, flash);
@@ -425,6 +428,9 @@ namespace Utilities
         {
             try
             {
+                SecInfoList.Clear();
+                isLoadError = false;
+
                 // 存在しない場合作成する
                 if (!File.Exists(IniFileName))
                 {
@@ -436,8 +442,8 @@ namespace Utilities
                 // 重複チェック用リスト
                 List<string> secNameList = new List<string>();
 
-                FileStream fs = File.OpenRead(IniFileName);
-                StreamReader sr = new StreamReader(fs, Encoding.UTF8);
+                using FileStream fs = File.OpenRead(IniFileName);
+                using StreamReader sr = new StreamReader(fs, Encoding.UTF8);
                 string iniData = sr.ReadToEnd();
                 sr.Close();
                 string[] iniLines = iniData.Replace(CRLF, "\n").Split('\n', '\r');
@@ -487,6 +493,7 @@ namespace Utilities
             catch (Exception ex)
             {
                 Logger.LogWrite(Logger.__FILE__, Logger.__LINE__, "LoadINI() error {0}", ex.Message);
+                isLoadError = true;
                 return;
             }
         }
@@ -494,6 +501,7 @@ namespace Utilities
         public bool SaveINI()
         {
             int count = 0;
+            if (isLoadError) return false;
             try
             {
                 string allData = "";
@@ -521,7 +529,7 @@ namespace Utilities
                     }
                     ++count;
                 }
-                StreamWriter sw = new StreamWriter(IniFileName, false, Encoding.UTF8);
+                using StreamWriter sw = new StreamWriter(IniFileName, false, Encoding.UTF8);
                 sw.Write(allData);
                 sw.Close();
             }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
+using System.Text.RegularExpressions;
 
 namespace Utilities
 {
@@ -51,11 +52,11 @@ namespace Utilities
         public static void LogWrite (string fileName, int line, string format, params object[] args) {
             if (!logOut) { return; }
 
-            for (int i = 0; i < args.Length; i++) {
-                if (args[i] != null) {
-                    format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
-                }
-            }
+            // 置換後の文字列を再度置換しないように、1回で置換する
+            format = Regex.Replace(format, @"\{(\d+)\}", m => {
+                int i = int.Parse(m.Groups[1].Value);
+                return (i < args.Length && args[i] != null) ? args[i].ToString() : m.Value;
+            });
 
             format += Environment.NewLine;
 
@@ -73,13 +74,12 @@ namespace Utilities
 
             try
             {
-                for (int i = 0; i < args.Length; i++)
+                // 置換後の文字列を再度置換しないように、1回で置換する
+                format = Regex.Replace(format, @"\{(\d+)\}", m =>
                 {
-                    if (args[i] != null)
-                    {
-                        format = format.Replace("{" + i.ToString() + "}", args[i].ToString());
-                    }
-                }
+                    int i = int.Parse(m.Groups[1].Value);
+                    return (i < args.Length && args[i] != null) ? args[i].ToString() : m.Value;
+                });
 
                 format += Environment.NewLine;
 
