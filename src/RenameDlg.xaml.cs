@@ -101,10 +101,20 @@ namespace ORSM
 
 				if (srcPath != dstPath)
 				{
+					try
+					{
+						File.Move(srcPath, dstPath);
+					}
+					catch (Exception ex)
+					{
+						// リネームできないファイルは飛ばして、残りを続ける
+						MessageDialog err = new MessageDialog(this, "ORSM", Path.GetFileName(srcPath) + "をリネームできませんでした。", MessageBoxButtons.OK, MessageBoxIcon.Warning, ex.Message, 0, true);
+						err.ShowDialog();
+						continue;
+					}
 					srcPathList.Add(srcPath);
 					dstPathList.Add(dstPath);
 
-					File.Move(srcPath, dstPath);
 					logText += "ren \"" + dstPath.Replace("%", "%%") + "\" \"" + Path.GetFileName(srcPath).Replace("%", "%%") + "\"\r\n";
 					ret = true;
 				}
@@ -352,7 +362,7 @@ namespace ORSM
 			{
 				if (sw)
 				{
-					if (body.IndexOf(txtBefore.Text) >= 0)
+					if (txtBefore.Text != "" && body.IndexOf(txtBefore.Text) >= 0)
 					{
 						body = body.Replace(txtBefore.Text, txtAfter.Text);
 						strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
@@ -360,7 +370,7 @@ namespace ORSM
 				}
 				else
 				{
-					if (ext.IndexOf(txtBefore.Text) >= 0)
+					if (txtBefore.Text != "" && ext.IndexOf(txtBefore.Text) >= 0)
 					{
 						ext = ext.Replace(txtBefore.Text, txtAfter.Text);
 						strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
@@ -491,7 +501,7 @@ namespace ORSM
 				}
 				else
 				{
-					ext = DateTime.Now.ToString(".[yyyyMMdd]") + ext.Substring(1);
+					ext = DateTime.Now.ToString(".[yyyyMMdd]") + ext.Substring(Math.Min(1, ext.Length));
 				}
 				strdst = Path.GetDirectoryName(filePath) + "\\" + body + ext;
 			}
@@ -567,7 +577,7 @@ namespace ORSM
 				psInfo.UseShellExecute = true;
 				psInfo.FileName = logPath;
 				psInfo.WindowStyle = ProcessWindowStyle.Hidden;
-				Process process = Process.Start(psInfo);
+				using Process process = Process.Start(psInfo);
 				process.WaitForExit();
 
 				if (process.ExitCode == 0)
