@@ -83,8 +83,8 @@ namespace ORSM
 
       CreateFileList(fileDataList, selIndex);
 
-      sliderPos.Maximum = FilePathList.Count;
-      sliderPosVertical.Maximum = FilePathList.Count;
+      sliderPos.Maximum = FilePathList.Count - 1;
+      sliderPosVertical.Maximum = FilePathList.Count - 1;
 
       this.WindowState = System.Windows.WindowState.Maximized;
 
@@ -234,8 +234,8 @@ namespace ORSM
         }
 
         // 画像形式かどうか判定
-        FileStream fs = new FileStream(imgPath, FileMode.Open, FileAccess.Read);
-        System.Drawing.Image img = System.Drawing.Image.FromStream(fs);
+        using FileStream fs = new FileStream(imgPath, FileMode.Open, FileAccess.Read);
+        using System.Drawing.Image img = System.Drawing.Image.FromStream(fs);
 
         if (
           img.RawFormat.Equals(ImageFormat.Jpeg) || img.RawFormat.Equals(ImageFormat.Bmp) || img.RawFormat.Equals(ImageFormat.Png) ||
@@ -293,10 +293,18 @@ namespace ORSM
         sliderPosVertical.Value = selImgIndex;
 
         // 開けないファイルは削除する
-        int tryCount = 1;
-        while (!IsImageFile(FilePathList[selImgIndex]) && tryCount++ <= FilePathList.Count)
+        int tryCount = FilePathList.Count;
+        while (tryCount-- > 0 && !IsImageFile(FilePathList[selImgIndex]))
         {
           FilePathList.RemoveAt(selImgIndex);
+          if (selImgIndex >= FilePathList.Count) selImgIndex = 0;
+        }
+        if (FilePathList.Count <= 0)
+        {
+          MessageDialog md = new MessageDialog(mainWnd, "ORSM", "表示するイメージファイルがないため終了します。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+          md.ShowDialog();
+          SlideShowEnd();
+          return 0;
         }
 
         ImgSource = new BitmapImage();
@@ -311,8 +319,8 @@ namespace ORSM
           txtFileName.Text = prgstrm + FilePathList[selImgIndex] + prgstrm;
           txtProgress.Text = prgstrm + (selImgIndex + 1).ToString() + " / " + FilePathList.Count.ToString() + prgstrm;
 
-          sliderPos.Maximum = FilePathList.Count;
-          sliderPosVertical.Maximum = FilePathList.Count;
+          sliderPos.Maximum = FilePathList.Count - 1;
+          sliderPosVertical.Maximum = FilePathList.Count - 1;
 
           if (!mainWnd.ConfigData.IsHoldScaling) SetDefaultSize();
 
@@ -346,10 +354,18 @@ namespace ORSM
         string prgstrm = "  ";
 
         // 開けないファイルは削除する
-        int tryCount = 1;
-        while (!IsImageFile(FilePathList[pos]) && tryCount++ <= FilePathList.Count)
+        int tryCount = FilePathList.Count;
+        while (tryCount-- > 0 && !IsImageFile(FilePathList[pos]))
         {
           FilePathList.RemoveAt(pos);
+          if (pos >= FilePathList.Count) pos = 0;
+        }
+        if (FilePathList.Count <= 0)
+        {
+          MessageDialog md = new MessageDialog(mainWnd, "ORSM", "表示するイメージファイルがないため終了します。", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+          md.ShowDialog();
+          SlideShowEnd();
+          return;
         }
 
         ImgSource = new BitmapImage();
@@ -366,9 +382,9 @@ namespace ORSM
           txtFileName.Text = prgstrm + FilePathList[pos] + prgstrm;
           txtProgress.Text = prgstrm + (pos + 1).ToString() + " / " + FilePathList.Count.ToString() + prgstrm;
 
-          sliderPos.Maximum = FilePathList.Count;
+          sliderPos.Maximum = FilePathList.Count - 1;
           sliderPos.Value = pos;
-          sliderPosVertical.Maximum = FilePathList.Count;
+          sliderPosVertical.Maximum = FilePathList.Count - 1;
           sliderPosVertical.Value = pos;
           selImgIndex = pos;
           OnPropertyChanged("ImgSource");
@@ -420,7 +436,7 @@ namespace ORSM
       int incVal = 1;
 
       // ミリ秒の都合で±1ずつしか取れない
-      if (slider.Value < befVal + incVal || slider.Value < befVal - incVal)
+      if (slider.Value >= befVal + incVal || slider.Value < befVal)
       {
         if (!IsSliderCancel) ShowPics((int)slider.Value);
       }
@@ -588,9 +604,9 @@ namespace ORSM
 
           ret = (selImgIndex == 0 ? ShowPics(true, true) : ShowPics(false, false));
 
-          sliderPos.Maximum = FilePathList.Count;
+          sliderPos.Maximum = FilePathList.Count - 1;
           sliderPos.Value = selImgIndex;
-          sliderPosVertical.Maximum = FilePathList.Count;
+          sliderPosVertical.Maximum = FilePathList.Count - 1;
           sliderPosVertical.Value = selImgIndex;
         }
       }
