@@ -83,6 +83,8 @@ namespace ORSM
 				foreach (LaunchTabInfo tab in mainWnd.LaunchTabList)
 				{
 					TabInfo item = new TabInfo();
+					// LaunchTabList の位置(リストから削除しても変わらない)
+					item.Index = TabItemList.Count;
 					item.IsCheck = tab.IsVisibility;
 					item.Name = tab.Name;
 					item.Path = tab.ItemList.Count.ToString("000") + "個のアイテム";
@@ -238,6 +240,7 @@ namespace ORSM
 			}
 			else
 			{
+				i = TabItemList[i].Index;
 				string strBuffer = "タブ名：" + MainWnd.LaunchTabList[i].Name + " (" + MainWnd.LaunchTabList[i].ItemList.Count.ToString() + "個のアイテム)\r\n";
 				strBuffer += "アイテム名\tパス\r\n";
 				foreach (ItemInfo itemInfo in MainWnd.LaunchTabList[i].ItemList)
@@ -278,7 +281,7 @@ namespace ORSM
 			}
 			else
 			{
-				LauncherDialog ld = new LauncherDialog(MainWnd, LauncherWnd, 2, i);
+				LauncherDialog ld = new LauncherDialog(MainWnd, LauncherWnd, 2, TabItemList[i].Index);
 				ld.ShowDialog();
 				ld = null;
 			}

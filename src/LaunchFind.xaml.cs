@@ -328,6 +328,7 @@ namespace ORSM
             {
                 if (!isInit || LaunchFindList.SelectedIndex == -1) return;
 
+                bool isLaunchError = false;
                 foreach (var item in LaunchFindList.SelectedItems)
                 {
                     bool fg = true;
@@ -336,9 +337,10 @@ namespace ORSM
                     IsTopMost = true;
                     if (!fg)
                     {
-                        continue;
+                        isLaunchError = true;
                     }
                 }
+                if (isLaunchError) return;
 
                 if ((Keyboard.GetKeyStates(Key.LeftCtrl) & KeyStates.Down) > 0 || (Keyboard.GetKeyStates(Key.RightCtrl) & KeyStates.Down) > 0)
                 {
@@ -428,6 +430,7 @@ namespace ORSM
                 IsTopMost = false;
                 if (item != null) fg = CmnProc.ExecuteFile(item.Path, item.Param, this, true, item.Admin);
                 IsTopMost = true;
+                if (!fg) return;
 
                 if (MainWnd.ConfigData.FindClose)
                 {
