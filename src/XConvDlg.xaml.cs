@@ -150,6 +150,12 @@ namespace ORSM
 						break;
 				}
 			}
+			// 小数点が2つ以上ある場合は、数字以外と同じく消す
+			if (txtBox.Text.Count(c => c == '.') > 1)
+			{
+				txtBox.Text = "";
+				return;
+			}
 			if (strCheck == ".")
 				return;
 			switch (tabConv.SelectedIndex)
@@ -561,6 +567,7 @@ namespace ORSM
 
 		private void TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
+			btnClear.Visibility = Visibility.Visible;
 			if (tabConv.SelectedIndex == 0)
 			{
 				this.Height = 300;
@@ -737,7 +744,7 @@ namespace ORSM
 			}
 			else if (lbl.Name == "lblS")
 			{
-				Clipboard.SetText(txtS.Text + "寸");
+				Clipboard.SetText(txtS.Text + "尺");
 			}
 			else if (lbl.Name == "lblPS")
 			{
