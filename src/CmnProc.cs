@@ -40,11 +40,6 @@ namespace ORSM
         public const int HWND_TOPMOST = -1;
         public const uint SWP_NOSIZE = 1;
         public const uint SWP_NOMOVE = 2;
-        public enum SWP : uint
-        {
-            SWP_NOSIZE = 1,
-            SWP_NOMOVE = 2,
-        }
 
         private const int GWL_STYLE = -16;
         private const int WS_SYSMENU = 0x80000;

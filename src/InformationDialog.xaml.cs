@@ -27,7 +27,7 @@ namespace ORSM
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
+            CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
         }
 
         /// <summary>

@@ -34,8 +34,8 @@ namespace ORSM
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0, 3);
-            CmnProc.ForceActive(this, this.RunMode, 0, -1, isClick, 10);
+            CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
+            CmnProc.ForceActive(this, this.RunMode, 0, CmnProc.HWND_TOPMOST, isClick, 10);
         }
 
         public void SetHeight()

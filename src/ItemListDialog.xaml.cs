@@ -107,7 +107,7 @@ namespace ORSM
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			// Zオーダー最前面へ
-			CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0, 3u);
+			CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
 
 		}
 

@@ -114,7 +114,7 @@ namespace ORSM
             LaunchFindList.SelectedIndex = 0;
 
             //フォアグラウンドに移動
-            CmnProc.ForceActive(this, 2, 30, -1, true);
+            CmnProc.ForceActive(this, 2, 30, CmnProc.HWND_TOPMOST, true);
 
             SetupTimer();
         }
@@ -226,8 +226,8 @@ namespace ORSM
 
             
             //常駐ウィンドウが非表示なら最前面に移動
-            if (CmnProc.MainWnd.OpenChildFlag == 0 && !IsOpenChild && IsTopMost) CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0
-                                                                        , (int)CmnProc.SWP.SWP_NOMOVE | (int)CmnProc.SWP.SWP_NOSIZE);
+            if (CmnProc.MainWnd.OpenChildFlag == 0 && !IsOpenChild && IsTopMost) CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0
+                                                                        , CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
 
             isInit = true;
         }

@@ -56,7 +56,7 @@ namespace ORSM
             if (ShowTab != null) tabLaunch.SelectedItem = ShowTab;
 
             //フォアグラウンドに移動
-            CmnProc.ForceActive(this, 2, 30, -1, true);
+            CmnProc.ForceActive(this, 2, 30, CmnProc.HWND_TOPMOST, true);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace ORSM
         {
             if (MoveMode != 2)  // 画面を移動しない
                 CmnProc.MoveWindow(this);
-            CmnProc.ForceActive(this, MoveMode, 0, -1, true, 10);
+            CmnProc.ForceActive(this, MoveMode, 0, CmnProc.HWND_TOPMOST, true, 10);
         }
 
 

@@ -63,7 +63,7 @@ namespace ORSM
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
 			CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
-			CmnProc.ForceActive(this, 0, 0, -1, true, 10);
+			CmnProc.ForceActive(this, 0, 0, CmnProc.HWND_TOPMOST, true, 10);
 		}
 
 		private void btnOK_Click(object sender, RoutedEventArgs e)

@@ -104,8 +104,8 @@ namespace ORSM
         this.Cursor = System.Windows.Input.Cursors.None;
 
         // 常に表示
-        CmnProc.SetWindowPos(this, (int)CmnProc.HWND_TOPMOST, 0, 0, 0, 0,
-                       (uint)CmnProc.SWP.SWP_NOMOVE | (uint)CmnProc.SWP.SWP_NOSIZE);
+        CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0,
+                       CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
 
         this.DataContext = this;
 

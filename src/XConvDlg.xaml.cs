@@ -37,8 +37,8 @@ namespace ORSM
 		}
 		private void Window_Loaded(object sender, RoutedEventArgs e)
 		{
-			CmnProc.SetWindowPos(this, -1, 0, 0, 0, 0, 3u);
-			CmnProc.ForceActive(this, 0, 0, -1, false, 10);
+			CmnProc.SetWindowPos(this, CmnProc.HWND_TOPMOST, 0, 0, 0, 0, CmnProc.SWP_NOMOVE | CmnProc.SWP_NOSIZE);
+			CmnProc.ForceActive(this, 0, 0, CmnProc.HWND_TOPMOST, false, 10);
 		}
 
 		private void InitTextBox()
