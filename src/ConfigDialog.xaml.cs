@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO.Compression;
-using ORSM;
 
 namespace ORSM
 {
@@ -154,7 +153,7 @@ namespace ORSM
             mainWnd.ConfigData.CountryLanguage = cmbLang.SelectedIndex;
             Country.Lang = (Country.Language)cmbLang.SelectedIndex;
             mainWnd.ConfigData.MouseLaunch = (bool)chkMouseLaunch.IsChecked;
-            mainWnd.ConfigData.MouseLaunchTime = int.Parse(txtMouseLaunch.Text.ToString());
+            mainWnd.ConfigData.MouseLaunchTime = int.Parse(txtMouseLaunch.Text);
             mainWnd.ConfigData.MouseQuickLaunch = (bool)chkMouseQuickLaunch.IsChecked;
             mainWnd.ConfigData.MouseQuickLaunchTime = mainWnd.ConfigData.MouseLaunchTime;
             mainWnd.ConfigData.ShiftMouseLaunch = (bool)chkShiftMouseLaunch.IsChecked;

@@ -121,7 +121,6 @@ namespace ORSM
             chk5.IsChecked = mainwnd.ConfigData.WebSearch5;
             txt1.Text = Clipboard.GetText();
             txt1.Text = txt1.Text.Replace("\r\n", " ");
-            txt1.Text = txt1.Text;
             txt1.Select(0, txt1.Text.Length);
             txt1.Focus();
             Left = CmnProc.DisplayWidth / 2 - Width / 2;
@@ -241,7 +240,6 @@ namespace ORSM
 
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            txt3.Text = txt3.Text;
             if ( RunMode == 1)
             {
                 mainWnd.ConfigData.WebSearch1 = chk1.IsChecked.Value;

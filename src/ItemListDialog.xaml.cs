@@ -162,9 +162,6 @@ namespace ORSM
 				{
 					try
 					{
-						TabInfo TabData = tabInfo;
-						tabInfo.IsCheck = TabData.IsCheck;
-
 						sec = "Tab" + tabInfo.Index.ToString("000");
 						CmnProc.IniFile.WriteBoolValue(sec, "Visibility", tabInfo.IsCheck);
 					}

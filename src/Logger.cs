@@ -15,7 +15,7 @@ namespace ORSM
             get
             {
                 System.Diagnostics.StackFrame stackFrame = new System.Diagnostics.StackFrame(1, true);  //現在の行を基準にする場合は、indexを0, 1つ前の行を基準にする場合は、indexを1
-                return 0 + stackFrame.GetFileLineNumber();
+                return stackFrame.GetFileLineNumber();
             }
         }
 
@@ -32,9 +32,8 @@ namespace ORSM
                 {
                     // FileNameが未設定の場合は null が返ってくるため、空文字をつける
                     String fileName = stackFrame.GetFileName() ?? "";
-                    String strHolder = String.Copy(fileName);
-                    if (!String.IsNullOrEmpty(strHolder))
-                        return strHolder;
+                    if (!String.IsNullOrEmpty(fileName))
+                        return fileName;
                     return "";
                 }
                 return "";

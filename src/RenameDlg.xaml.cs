@@ -167,8 +167,7 @@ namespace ORSM
 			}
 			string caption = ret ? "リネームが完了しました。" : "リネーム対象がありませんでした。";
 			string body = ret ? "「前回のリネームを元に戻す」ボタンで元に戻せます。" : "リネームするファイルを選択してください。";
-			MessageDialog md = null;
-			md = new MessageDialog(this, "ORSM", caption, MessageBoxButtons.OK, MessageBoxIcon.Information,
+			MessageDialog md = new MessageDialog(this, "ORSM", caption, MessageBoxButtons.OK, MessageBoxIcon.Information,
 								   body, 2, true);
 			md.Top = Top + 30;
 			md.Left = Left + 30;
@@ -315,7 +314,6 @@ namespace ORSM
 		private string GetRenameFileName(string filePath)
 		{
 			string strdst = "";
-			string fname = Path.GetFileName(filePath);
 			string ext = Path.GetExtension(filePath);
 			string body = Path.GetFileNameWithoutExtension(filePath);
 			bool sw = (bool)rdoFileName.IsChecked;
@@ -395,7 +393,6 @@ namespace ORSM
 			string s;
 			for (s = strdst; File.Exists(s) && string.Compare(s, filePath, true) != 0; )
 			{
-				s = strdst;
 				string count = "_" + string.Format("{0:000}", pos);
 				s = Path.GetDirectoryName(filePath) + "\\" + body + count + ext;
 				++pos;
@@ -409,7 +406,6 @@ namespace ORSM
 		private string GetRenameFileNameByOption(string filePath)
 		{
 			string strdst = "";
-			string fname = Path.GetFileName(filePath);
 			string ext = Path.GetExtension(filePath);
 			string body = Path.GetFileNameWithoutExtension(filePath);
 			bool sw = (bool)rdoFileName.IsChecked;
@@ -522,7 +518,6 @@ namespace ORSM
 			string str;
 			for (str = strdst; File.Exists(str);)
 			{
-				str = strdst;
 				string count = "_" + string.Format("{0:000}", pos);
 				str = Path.GetDirectoryName(filePath) + "\\" + body + count + ext;
 				++pos;

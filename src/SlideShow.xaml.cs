@@ -165,8 +165,6 @@ namespace ORSM
           if (selImgIndex == -1 && item.Path == selPath) selImgIndex = i;
           i++;
         }
-
-        selIndex = (selIndex < 0 ? 0 : selIndex);
       }
     }
 
@@ -587,7 +585,7 @@ namespace ORSM
         {
           return;
         }
-        DeletePathList.Add(FilePathList[_delImgIndex].ToString());
+        DeletePathList.Add(FilePathList[_delImgIndex]);
 
         FilePathList.RemoveAt(_delImgIndex);
 
@@ -802,11 +800,8 @@ namespace ORSM
 
     private void VisibleSlider(VISIBLE_POS pos, bool force = false)
     {
-      int dispWith = CmnProc.DisplayWidth;
-      int dispHight = CmnProc.DisplayHeight;
-      int mouseX = System.Windows.Forms.Cursor.Position.X;
       int mouseY = System.Windows.Forms.Cursor.Position.Y;
-      int zone = (int)80;
+      int zone = 80;
 
       sliderPos.Visibility = System.Windows.Visibility.Hidden;
       sliderPosVertical.Visibility = System.Windows.Visibility.Hidden;
@@ -854,14 +849,11 @@ namespace ORSM
       int dispHight = CmnProc.DisplayHeight;
       int mouseX = System.Windows.Forms.Cursor.Position.X;
       int mouseY = System.Windows.Forms.Cursor.Position.Y;
-      int zone = (int)80;
+      int zone = 80;
 
       if (zone - 50 > mouseY)
       {
-        if (zone - 50 > mouseY)
-        {
-          VisibleSlider(VISIBLE_POS.UP);
-        }
+        VisibleSlider(VISIBLE_POS.UP);
       }
       else
       if (dispHight < mouseY + zone)

@@ -71,7 +71,7 @@ namespace SelbeVik
         /// <returns></returns>
         public bool ReadBoolValue(string section, string key, bool value = true, bool flash = false)
         {
-            return (this.ReadValue(section, key, value.ToString()).ToUpper() == "TRUE") ? true : false;
+            return this.ReadValue(section, key, value.ToString()).ToUpper() == "TRUE";
         }
 
         /// <summary>
@@ -512,7 +512,6 @@ namespace SelbeVik
         /// <returns></returns>
         public bool SaveINI()
         {
-            int nSecCount = 0;
             if (isLoadError) return false;
             try
             {
@@ -522,9 +521,8 @@ namespace SelbeVik
                     //セクション行の出力
                     if (section.Name.StartsWith("["))
                     {
-                        sIniFileData += section.Name + CRLF; ;
+                        sIniFileData += section.Name + CRLF;
                     }
-                    int nDataCount = 0;
                     foreach (var data in section.Items)
                     {
                         if (data.Key == null) continue;
@@ -532,9 +530,7 @@ namespace SelbeVik
                         sIniFileData += data.Key + "=";
                         sIniFileData += data.Value;
                         sIniFileData += CRLF;
-                        nDataCount++;
                     }
-                    nSecCount++;
                 }
 
                 using StreamWriter writer = new StreamWriter(iniFileName, false, System.Text.Encoding.UTF8);

@@ -58,12 +58,12 @@ namespace Utilities
         public bool ReadBoolValue(string section, string key, bool value = true, bool flash = false)
         {
             var returnVal = ReadValue(section, key, value.ToString());
-            return (returnVal.ToUpper() == "TRUE") ? true : false;
+            return returnVal.ToUpper() == "TRUE";
         }
 
         public int ReadIntValue(string section, string key, int value = 0, bool flash = false)
         {
-            int returnVal = (int)value;
+            int returnVal = value;
             var tmpVal = ReadValue(section, key, value.ToString());
             if (!int.TryParse(tmpVal, out returnVal)) returnVal = value;
             return returnVal;
@@ -78,7 +78,7 @@ namespace Utilities
 
         public int ReadHexValue(string section, string key, int value = 0, bool flash = false)
         {
-            int returnVal = (int)value;
+            int returnVal = value;
             try
             {
                 var secName = "[" + section + "]";
@@ -500,7 +500,6 @@ namespace Utilities
 
         public bool SaveINI()
         {
-            int count = 0;
             if (isLoadError) return false;
             try
             {
@@ -513,7 +512,6 @@ namespace Utilities
                         allData += section.Name + CRLF;
                     }
 
-                    int secCount = 0;
                     foreach (var item in section.Items)
                     {
                         if ((item.Key == null) || (item.Key == ""))
@@ -524,10 +522,8 @@ namespace Utilities
                             allData += item.Key + "=";
                             allData += item.Value;
                             allData += CRLF;
-                            ++secCount;
                         }
                     }
-                    ++count;
                 }
                 using StreamWriter sw = new StreamWriter(IniFileName, false, Encoding.UTF8);
                 sw.Write(allData);

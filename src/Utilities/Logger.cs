@@ -14,9 +14,7 @@ namespace Utilities
         public static int __LINE__ {
             get {
                 var log = new System.Diagnostics.StackFrame(1, true);
-                int lineNum = 0;
-                lineNum += log.GetFileLineNumber();
-                return lineNum;
+                return log.GetFileLineNumber();
             }
         }
 
@@ -24,8 +22,7 @@ namespace Utilities
             get {
                 var log = new System.Diagnostics.StackFrame(1, true);
                 if (log != null) {
-                    string hoge = log.GetFileName();
-                    string fileName = string.Copy((string.IsNullOrEmpty(hoge)) ? "" : hoge);
+                    string fileName = log.GetFileName();
                     return (string.IsNullOrEmpty(fileName)) ? "" : fileName;
                 } else {
                     return "";
