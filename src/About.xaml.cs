@@ -24,7 +24,7 @@ namespace ORSM
             Top = (SystemParameters.PrimaryScreenHeight - Height) / 2 - 200;
             Left = (SystemParameters.PrimaryScreenWidth - Width) / 2;
 
-            lblVts.Content = "ORSM Ver" + CmnProc.Version;
+            lblVersion.Content = "ORSM Ver" + CmnProc.Version;
             lblCopyRight.Content = "Copyright 2023 - 2025 Example Works";
         }
 

@@ -22,7 +22,7 @@ namespace ORSM
 
         // [Properties] ////
 
-        public bool LogOutPutFilenNme = false;
+        public bool LogOutPutFileName = false;
         public string Version { get; set; }
         public bool LogOut { get; set; }
         // 起動時にバージョンチェック
@@ -103,7 +103,7 @@ namespace ORSM
 
             LoadCommonData();
             
-            Utilities.Logger.Init(LogOut, LogOutPutFilenNme);
+            Utilities.Logger.Init(LogOut, LogOutPutFileName);
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace ORSM
             FindEscClose = CmnProc.IniFile.ReadBoolValue("COMMON", "FindEscClose", FindEscClose);
             CmdHiddenTime = CmnProc.IniFile.ReadDoubleValue("COMMON", "CmdHiddenTime", CmdHiddenTime);
             LogOut = CmnProc.IniFile.ReadBoolValue("COMMON", "LogOut", true);
-            LogOutPutFilenNme = CmnProc.IniFile.ReadBoolValue("COMMON", "LogOutPutFilenNme", def);
+            LogOutPutFileName = CmnProc.IniFile.ReadBoolValue("COMMON", "LogOutPutFilenNme", def);
             KeyConv = CmnProc.IniFile.ReadHexValue("COMMON", "KeyConv", 0x79);
             KeyLaunch = CmnProc.IniFile.ReadHexValue("COMMON", "KeyLaunch", 0x7A);
             KeyLaunchFind = CmnProc.IniFile.ReadHexValue("COMMON", "KeyLaunchFind", 0x7B);
@@ -207,7 +207,7 @@ namespace ORSM
 
             CmnProc.IniFile.WriteDoubleValue("COMMON", "CmdHiddenTime", CmdHiddenTime);
             CmnProc.IniFile.WriteBoolValue("COMMON", "LogOut", mainWindow.ConfigData.LogOut);
-            CmnProc.IniFile.WriteBoolValue("COMMON", "LogOutPutFilenNme", mainWindow.ConfigData.LogOutPutFilenNme);
+            CmnProc.IniFile.WriteBoolValue("COMMON", "LogOutPutFilenNme", mainWindow.ConfigData.LogOutPutFileName);
             CmnProc.IniFile.WriteIntValue("COMMON", "CmdFontSize", mainWindow.ConfigData.CmdFontSize);
 
             // キーセット

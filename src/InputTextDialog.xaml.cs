@@ -305,7 +305,7 @@ namespace ORSM
             }
         }
 
-        private void GotFocus(object sender, RoutedEventArgs e)
+        private void txt_GotFocus(object sender, RoutedEventArgs e)
         {
             KeyRireki = "";
         }

@@ -18,7 +18,7 @@ namespace ORSM
         public System.Windows.Media.ImageSource Icon { get; set; } = null;
         public double IconOpacity { get; set; } = 1;
         public string Tooltip { get; set; } = "";
-        public bool IsBrank { get; set; } = false;
+        public bool IsBlank { get; set; } = false;
         public System.Windows.Controls.TabItem Tab { get; set; } = null;
     }
 }

@@ -33,7 +33,7 @@ namespace ORSM
         private string Word = string.Empty;
         public LauncherDialog LaunchWnd { get; set; } = null;
         private MainWindow MainWnd = null;
-        private bool isSpecialForder = false;
+        private bool isSpecialFolder = false;
         bool isInit = false;
         //非常駐ウィンドウ監視タイマー
         private DispatcherTimer LaunchTimer = null;
@@ -186,7 +186,7 @@ namespace ORSM
 
             CmnProc.MainWnd.OpenChildFlag |= CmnProc.MainWnd.OPEN_QUICK_LAUNCHER;
 
-            isSpecialForder = true;
+            isSpecialFolder = true;
 
             contextMenu.Visibility = Visibility.Collapsed;
 
@@ -202,7 +202,7 @@ namespace ORSM
             Top = Y;
             if (Y + this.Height > CmnProc.DisplayHeight) Top = CmnProc.DisplayHeight - (this.Height + 50);
 
-            CreateSpecialForderList();
+            CreateSpecialFolderList();
 
             LaunchFindList.ItemsSource = FindList;
 
@@ -314,7 +314,7 @@ namespace ORSM
             //F1キー
             else if (e.Key == Key.F1)
             {
-                if (MainWnd.ConfigData.F1Help || isSpecialForder) return;
+                if (MainWnd.ConfigData.F1Help || isSpecialFolder) return;
                 string descript = CmnProc.GetInfoMessage("■クイックランチャー画面");
                 InformationDialog wnd = new InformationDialog("操作方法", descript);
                 IsTopMost = false;
@@ -481,7 +481,7 @@ namespace ORSM
 
         private void txtWord_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!isSpecialForder)
+            if (!isSpecialFolder)
             {
                 FindList.Clear();
                 foreach (var LaunchTab in LaunchTabList)
@@ -510,7 +510,7 @@ namespace ORSM
             }
             else
             {
-                CreateSpecialForderList();
+                CreateSpecialFolderList();
 
                 if (txtWord.Text.Length > 0)
                 {
@@ -538,7 +538,7 @@ namespace ORSM
         /// <summary>
         /// 特殊フォルダリストの作成
         /// </summary>
-        private void CreateSpecialForderList()
+        private void CreateSpecialFolderList()
         {
             FindList.Clear();
             foreach (Environment.SpecialFolder fol in Enum.GetValues(typeof(Environment.SpecialFolder)))
@@ -573,7 +573,7 @@ namespace ORSM
         /// </summary>
         private void ModifyItem()
         {
-            if (MainWnd.IsClone || isSpecialForder) return;
+            if (MainWnd.IsClone || isSpecialFolder) return;
 
             ItemInfo SelItem = LaunchFindList.SelectedItem as ItemInfo;
             if (SelItem == null) return;
@@ -625,7 +625,7 @@ namespace ORSM
         /// </summary>
         private void DeleteItem()
         {
-            if (MainWnd.IsClone || isSpecialForder) return;
+            if (MainWnd.IsClone || isSpecialFolder) return;
 
             ItemInfo SelItem = LaunchFindList.SelectedItem as ItemInfo;
             if (SelItem == null) return;

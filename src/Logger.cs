@@ -7,7 +7,7 @@ namespace ORSM
         // ログ出力用グローバル変数
         private static bool logOut = true;
         private static string logFile = Environment.CurrentDirectory + "\\ORSM.log";
-        public static bool logOutPutFilenNme { get; set; } = false;
+        public static bool logOutPutFileName { get; set; } = false;
 
         // 現在の行番号を取得
         public static int __LINE__
@@ -53,10 +53,10 @@ namespace ORSM
         }
 
         // 設定初期化
-        public static void Init(bool logOutput, bool outPutFilenNme = false)
+        public static void Init(bool logOutput, bool outPutFileName = false)
         {
             logOut = logOutput;
-            logOutPutFilenNme = outPutFilenNme;
+            logOutPutFileName = outPutFileName;
         }
 
         // ログをテキスト出力
@@ -74,7 +74,7 @@ namespace ORSM
             });
             format += Environment.NewLine;
 
-            if (!logOutPutFilenNme)
+            if (!logOutPutFileName)
             {
                 fileName = "";
             }

@@ -122,14 +122,14 @@ namespace ORSM
 				// ファイル属性の設定
 				FileAttributes fa = File.GetAttributes(dstPath);
 
-				if (rdoReadOnry.IsChecked.Value)
+				if (rdoReadOnly.IsChecked.Value)
 				{
 					//読み取り専用を設定
 					fa |= FileAttributes.ReadOnly;
 					File.SetAttributes(dstPath, fa);
 					ret = true;
 				}
-				else if (rdoReadWight.IsChecked.Value)
+				else if (rdoReadWrite.IsChecked.Value)
 				{
 					//読み取り専用を削除ビット
 					fa &= ~FileAttributes.ReadOnly;

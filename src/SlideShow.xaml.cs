@@ -275,7 +275,7 @@ namespace ORSM
       {
         IsSliderCancel = true;
 
-        string prgstrm = "  ";
+        string padding = "  ";
         if (!isHold)
         {
           if (isNext)
@@ -314,8 +314,8 @@ namespace ORSM
           ImgSource.EndInit();
           stream.Close();
 
-          txtFileName.Text = prgstrm + FilePathList[selImgIndex] + prgstrm;
-          txtProgress.Text = prgstrm + (selImgIndex + 1).ToString() + " / " + FilePathList.Count.ToString() + prgstrm;
+          txtFileName.Text = padding + FilePathList[selImgIndex] + padding;
+          txtProgress.Text = padding + (selImgIndex + 1).ToString() + " / " + FilePathList.Count.ToString() + padding;
 
           sliderPos.Maximum = FilePathList.Count - 1;
           sliderPosVertical.Maximum = FilePathList.Count - 1;
@@ -349,7 +349,7 @@ namespace ORSM
       {
         if (IsSliderCancel) return;
 
-        string prgstrm = "  ";
+        string padding = "  ";
 
         // 開けないファイルは削除する
         int tryCount = FilePathList.Count;
@@ -377,8 +377,8 @@ namespace ORSM
           ImageHeight = 0;
           stream.Close();
 
-          txtFileName.Text = prgstrm + FilePathList[pos] + prgstrm;
-          txtProgress.Text = prgstrm + (pos + 1).ToString() + " / " + FilePathList.Count.ToString() + prgstrm;
+          txtFileName.Text = padding + FilePathList[pos] + padding;
+          txtProgress.Text = padding + (pos + 1).ToString() + " / " + FilePathList.Count.ToString() + padding;
 
           sliderPos.Maximum = FilePathList.Count - 1;
           sliderPos.Value = pos;
@@ -570,10 +570,10 @@ namespace ORSM
         txtFileName.Visibility = txtProgress.Visibility = 
           (txtFileName.Visibility == System.Windows.Visibility.Collapsed ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
 
-        string prgstrm = "  ";
+        string padding = "  ";
 
-        txtFileName.Text = prgstrm + FilePathList[selImgIndex] + prgstrm;
-        txtProgress.Text = prgstrm + (selImgIndex + 1).ToString() + " / " + FilePathList.Count.ToString() + prgstrm;
+        txtFileName.Text = padding + FilePathList[selImgIndex] + padding;
+        txtProgress.Text = padding + (selImgIndex + 1).ToString() + " / " + FilePathList.Count.ToString() + padding;
         return;
       }
 

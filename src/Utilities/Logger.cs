@@ -30,7 +30,7 @@ namespace Utilities
             }
         }
 
-        public static bool logOutPutFilenNme { get; set; } = false;
+        public static bool logOutPutFileName { get; set; } = false;
 
         public static string LogFile {
             get { return logFile; }
@@ -41,9 +41,9 @@ namespace Utilities
         /// ログファイル初期化
         /// </summary>
         /// <param name="logOutput">ログ出力フラグ</param>
-        public static void Init (bool logOutput, bool outPutFilenNme = false) {
+        public static void Init (bool logOutput, bool outPutFileName = false) {
             logOut = logOutput;
-            logOutPutFilenNme = outPutFilenNme;
+            logOutPutFileName = outPutFileName;
         }
 
         public static void LogWrite (string fileName, int line, string format, params object[] args) {
@@ -57,7 +57,7 @@ namespace Utilities
 
             format += Environment.NewLine;
 
-            if (!logOutPutFilenNme)
+            if (!logOutPutFileName)
                 fileName = "";
 
             String outputMsg = DateTime.Now.ToString("yyyy/MM/dd\tHH:mm:ss.fff\t") + fileName + "(" + line.ToString() + "):\t" + format;
